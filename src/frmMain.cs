@@ -42,6 +42,7 @@ namespace ObraRo
         private Label lblStatus;
         private MenuItem mnuCancelSync;        
         private MenuItem mnuDelete;
+        private MenuItem mnuHide;
         private Label lblBeta;
         private Label lblBeta2;
 
@@ -871,6 +872,113 @@ namespace ObraRo
         }
 
         /// <summary>
+        /// Sends the device's own changes to Google. An appointment made on the device with its
+        /// start in the sync window is inserted and recorded, so the next download updates it
+        /// instead of adding it again; a written one edited since the last sync (the download pass
+        /// left that edit unsaved) updates its Google entry. Stops between appointments on a
+        /// cancel.
+        /// </summary>
+        private void SynchronizeLocalToGoogle(ArrayList entries)
+        {
+            DateTime windowStart = DateTime.Now.AddDays(-1 * _gMobileSync.SyncPreviousDays);
+            DateTime windowEnd = DateTime.Now.AddDays(_gMobileSync.SyncFutureDays);
+
+            ArrayList appointments = new ArrayList();
+            foreach (Appointment appointment in _outlook.Appointments.Items)
+                appointments.Add(appointment);
+
+            _processedEvents = 0;
+            _totalEvents = appointments.Count;
+
+            foreach (Appointment listed in appointments)
+            {
+                if (!_runThread)
+                    break;
+
+                _statusText = string.Format("Checking local event {0} of {1}...",
+                    (_processedEvents + 1), _totalEvents.ToString());
+                this.Invoke(new EventHandler(StatusText_Update));
+
+                Appointment appointment = listed;
+                EventEntry entry = null;
+                bool isNew = GMobileSync.GetCustomProperty(appointment, "GmsWritten") == null;
+                string localChecksum = GMobileSync.GetCustomProperty(
+                    appointment, "GmsLocalChecksum") as string;
+
+                if (isNew)
+                {
+                    if (appointment.Start >= windowStart && appointment.Start <= windowEnd)
+                        entry = _gMobileSync.CreateEvent(appointment.Subject,
+                            _gMobileSync.Username, _gMobileSync.Username,
+                            appointment.Start, appointment.End,
+                            appointment.AllDayEvent, appointment.Location,
+                            appointment.Body);
+                }
+                else if (entries != null && localChecksum != null &&
+                    !GMobileSync.CompareChecksumEquality(appointment, localChecksum))
+                {
+                    string selfUri = GMobileSync.GetCustomProperty(
+                        appointment, "GmsSelfUri") as string;
+                    foreach (EventEntry downloaded in entries)
+                        if (downloaded.SelfUri.ToString().Equals(selfUri))
+                            entry = downloaded;
+
+                    if (entry != null)
+                    {
+                        entry.Title.Text = appointment.Subject;
+                        entry.Content.Content = appointment.Body;
+
+                        When eventTime = new When();
+                        eventTime.StartTime = appointment.Start;
+                        eventTime.EndTime = appointment.End;
+                        eventTime.AllDay = appointment.AllDayEvent;
+                        entry.Times.Clear();
+                        entry.Times.Add(eventTime);
+
+                        Where eventLocation = new Where();
+                        eventLocation.ValueString = appointment.Location;
+                        entry.Locations.Clear();
+                        entry.Locations.Add(eventLocation);
+                    }
+                }
+
+                if (entry != null)
+                {
+                    entry.Recurrence = null;
+                    if (appointment.RecurrencePattern.RecurrenceType != RecurrenceType.NoRecurrence)
+                    {
+                        entry.Recurrence = new Recurrence();
+                        entry.Recurrence.Value = GMobileSync.CreateRecurrenceRule(
+                            appointment, _gMobileSync.Timezone);
+                    }
+
+                    if (isNew)
+                    {
+                        entry = _gMobileSync.InsertEvent(entry);
+                        GMobileSync.SetCustomProperty(ref appointment, "GmsWritten",
+                            true, true, typeof(bool));
+                        GMobileSync.SetCustomProperty(ref appointment, "GmsSelfUri",
+                            entry.SelfUri.ToString(), true, typeof(string));
+                        _gMobileSync.SynchronizedEvents.Add(string.Format("{0},{1}",
+                            appointment.ItemId.ToString(), entry.Id.AbsoluteUri));
+                    }
+                    else
+                        entry.Update();
+
+                    // Both checksums now stand for what Google holds, as after a download.
+                    GMobileSync.SetCustomProperty(ref appointment, "GmsGoogleChecksum",
+                        GMobileSync.GenerateChecksum(appointment), true, typeof(string));
+                    GMobileSync.SetCustomProperty(ref appointment, "GmsLocalChecksum",
+                        GMobileSync.GenerateChecksum(appointment), true, typeof(string));
+                    appointment.Update();
+                    _gMobileSync.Save();
+                }
+
+                _processedEvents++;
+            }
+        }
+
+        /// <summary>
         /// Handler for GMobileSync's DownloadProgressEvent. It takes over the counters and the
         /// status text shown with the progress bar.
         /// </summary>
@@ -903,6 +1011,7 @@ namespace ObraRo
             this.mnuAbout = new System.Windows.Forms.MenuItem();
             this.mnuCancelSync = new System.Windows.Forms.MenuItem();
             this.mnuDelete = new System.Windows.Forms.MenuItem();
+            this.mnuHide = new System.Windows.Forms.MenuItem();
             this.mnuExit = new System.Windows.Forms.MenuItem();
             this.lblLogo = new System.Windows.Forms.Label();
             this.progressBar = new System.Windows.Forms.ProgressBar();
@@ -928,6 +1037,7 @@ namespace ObraRo
             this.mnuGMobileSync.MenuItems.Add(this.mnuAbout);
             this.mnuGMobileSync.MenuItems.Add(this.mnuCancelSync);
             this.mnuGMobileSync.MenuItems.Add(this.mnuDelete);
+            this.mnuGMobileSync.MenuItems.Add(this.mnuHide);
             this.mnuGMobileSync.MenuItems.Add(this.mnuExit);
             this.mnuGMobileSync.Text = "Options";
             // 
@@ -956,6 +1066,11 @@ namespace ObraRo
             // 
             this.mnuDelete.Text = "Delete Events";
             this.mnuDelete.Click += new System.EventHandler(this.mnuDelete_Click);
+            // 
+            // mnuHide
+            // 
+            this.mnuHide.Text = "Hide";
+            this.mnuHide.Click += new System.EventHandler(this.mnuHide_Click);
             // 
             // mnuExit
             // 
