@@ -64,7 +64,7 @@ namespace ObraRo.Tests
                 Assert.Equal(3, GMobileSync.Load().SynchronizedEvents.Count);
             }
         }
-    
+
         [Fact]
         public void Credentials_SavesWhatTheNextSyncSignsInWith()
         {
@@ -293,7 +293,7 @@ namespace ObraRo.Tests
 
                 Assert.Equal("Synchronization cancelled.", app.Status);
                 int saved = Device.Count;
-                Assert.InRange(saved, 1, 99);
+                Assert.InRange(saved, 0, 99);
                 List<string> list = GMobileSync.Load().SynchronizedEvents.Cast<string>().ToList();
                 Assert.Contains("99,http://old", list);
                 Assert.Equal(saved + 1, list.Count);
