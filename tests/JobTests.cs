@@ -73,7 +73,7 @@ namespace ObraRo.Tests
             {
                 SignIn(server, "wrong");
                 app.Click("Credentials...");
-                frmCredentials dialog = TestApp.WaitForm<frmCredentials>();
+                frmCredentials dialog = TestApp.WaitLoaded<frmCredentials>("txtUsername");
                 Assert.Equal("demo@example.com", dialog.Invoke(new Func<string>(() => dialog.Controls["txtUsername"].Text)));
 
                 TestApp.Set(dialog, "txtUsername", " ");
@@ -110,7 +110,7 @@ namespace ObraRo.Tests
             using (TestApp app = new TestApp())
             {
                 app.Click("Settings...");
-                frmSettings dialog = TestApp.WaitForm<frmSettings>();
+                frmSettings dialog = TestApp.WaitLoaded<frmSettings>("txtProxyPort");
                 Func<string, string> text = name => (string)dialog.Invoke(new Func<string>(() => dialog.Controls[name].Text));
                 Assert.Equal(new[] { "Europe/Rome", "3", "30", "127.0.0.1", "8080" },
                     new[] { "cboTimezone", "cboSyncPreviousDays", "cboSyncFutureDays", "txtProxyServer", "txtProxyPort" }.Select(text));
@@ -138,7 +138,7 @@ namespace ObraRo.Tests
             using (TestApp app = new TestApp())
             {
                 app.Click("Settings...");
-                frmSettings dialog = TestApp.WaitForm<frmSettings>();
+                frmSettings dialog = TestApp.WaitLoaded<frmSettings>("txtProxyPort");
                 dialog.Invoke(new MethodInvoker(() => ((CheckBox)dialog.Controls["cbUseProxy"]).Checked = true));
                 string[][] cases =
                 {
@@ -285,7 +285,7 @@ namespace ObraRo.Tests
             {
                 SignIn(server);
                 Settings(settings => settings.SynchronizedEvents.Add("99,http://old"));
-                app.Run("Sync", () =>
+                app.Sync(() =>
                 {
                     Assert.True(SpinWait(() => app.Status.StartsWith("Saving ")));
                     app.Click("Cancel Sync");

@@ -73,16 +73,15 @@ namespace ObraRo.Tests
         /// </summary>
         public List<string> Sync(params string[] answers)
         {
-            return Run("Sync", null, answers);
+            return Sync(null, answers);
         }
 
         /// <summary>
-        /// Clicks the item, then, while the run goes on, does what <paramref name="during"/> says
-        /// once and answers each message box.
+        /// The same, doing what <paramref name="during"/> says once while the run goes on.
         /// </summary>
-        public List<string> Run(string item, Action during, params string[] answers)
+        public List<string> Sync(Action during, params string[] answers)
         {
-            Main.Invoke(new MethodInvoker(Menu(item).PerformClick));
+            Main.Invoke(new MethodInvoker(Menu("Sync").PerformClick));
             List<string> texts = new List<string>();
             Stopwatch clock = Stopwatch.StartNew();
             while (!Read(() => Menu("Sync").Enabled))
@@ -150,9 +149,17 @@ namespace ObraRo.Tests
             Form box = WaitForm<Form>(IsMessageBox);
             string text = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
             Button target = box.Controls.OfType<Button>().First(control => control.Text.Replace("&", "") == button);
-            box.BeginInvoke(new MethodInvoker(target.PerformClick));
-            WaitClosed(box);
+            // A click that arrives while the box is still being shown is lost, so it is repeated.
+            WaitClosed(box, () => box.BeginInvoke(new MethodInvoker(target.PerformClick)));
             return text;
+        }
+
+        /// <summary>
+        /// Waits for a dialog whose Load handler has filled the named control.
+        /// </summary>
+        public static T WaitLoaded<T>(string control) where T : Form
+        {
+            return WaitForm<T>(form => form is T && form.Controls[control].Text.Length > 0);
         }
 
         /// <summary>
@@ -172,12 +179,26 @@ namespace ObraRo.Tests
             form.BeginInvoke(new MethodInvoker(item.PerformClick));
         }
 
-        public static void WaitClosed(Form form)
+        /// <summary>
+        /// Waits for the window to close, doing <paramref name="retry"/> at once and then each second.
+        /// </summary>
+        public static void WaitClosed(Form form, Action retry = null)
         {
             Stopwatch clock = Stopwatch.StartNew();
-            while (form.Visible && !form.IsDisposed)
+            for (int tick = 0; form.Visible && !form.IsDisposed; tick++)
             {
                 Assert.True(clock.Elapsed.TotalSeconds < 30, "the window did not close");
+                try
+                {
+                    if (retry != null && tick % 50 == 0)
+                    {
+                        retry();
+                    }
+                }
+                catch (InvalidOperationException)
+                {
+                    // The window closed meanwhile.
+                }
                 Thread.Sleep(20);
             }
         }
