@@ -196,13 +196,11 @@ namespace Google.GData.Client
 
     public class AtomLink
     {
-        public AtomLink(string rel, string absoluteUri)
+        public AtomLink(string absoluteUri)
         {
-            Rel = rel;
             AbsoluteUri = absoluteUri;
         }
 
-        public string Rel { get; private set; }
         public string AbsoluteUri { get; private set; }
     }
 
@@ -310,8 +308,7 @@ namespace Google.GData.Client
             Published = AtomXml.Parse((string)entry.Element(AtomXml.Atom + "published"));
             Updated = AtomXml.Parse((string)entry.Element(AtomXml.Atom + "updated"));
             _links.Clear();
-            _links.AddRange(entry.Elements(AtomXml.Atom + "link").Select(link =>
-                new AtomLink((string)link.Attribute("rel"), (string)link.Attribute("href"))));
+            _links.AddRange(entry.Elements(AtomXml.Atom + "link").Select(link => new AtomLink((string)link.Attribute("href"))));
             _authors.Clear();
             foreach (XElement element in entry.Elements(AtomXml.Atom + "author"))
             {
