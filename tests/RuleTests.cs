@@ -74,11 +74,15 @@ namespace ObraRo.Tests
         [Fact]
         public void Download_ReadsDaysIntervalAndUntilAndDropsAMalformedRule()
         {
-            Func<string, string> rule = text => "<gd:recurrence>DTSTART;TZID=Europe/Rome:20260105T090000&#xD;\nDTEND;TZID=Europe/Rome:20260105T153000&#xD;\n" + text + "</gd:recurrence>";
+            Func<DateTime, string, string> rule = (start, text) => string.Format("<gd:recurrence>DTSTART;TZID=Europe/Rome:{0:yyyyMMdd}T090000&#xD;\n" +
+                "DTEND;TZID=Europe/Rome:{0:yyyyMMdd}T153000&#xD;\n{1}</gd:recurrence>", start, text);
+            DateTime until = DateTime.Today.AddYears(1);
+            // Each window of the sync holds a 20th, the day the monthly series' occurrence there has.
+            DateTime twentieth = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 20).AddMonths(-3);
             using (CalendarServer server = new CalendarServer(Data(
-                Event("w", "Weekly", 1, rule("RRULE:FREQ=WEEKLY;BYDAY=TU,TH;INTERVAL=2;UNTIL=20271231T000000Z&#xD;\n")) +
-                Event("m", "Monthly", 1, rule("RRULE:FREQ=MONTHLY;INTERVAL=1&#xD;\n")) +
-                Event("x", "Malformed", 1, rule("RRULE:FREQ=DAILY;COUNT")))))
+                Event("w", "Weekly", 1, rule(DateTime.Today.AddDays(-14), "RRULE:FREQ=WEEKLY;BYDAY=TU,TH;INTERVAL=2;UNTIL=" + until.ToString("yyyyMMdd") + "T000000Z&#xD;\n")) +
+                Event("m", "Monthly", 1, rule(twentieth, "RRULE:FREQ=MONTHLY;INTERVAL=1&#xD;\n")) +
+                Event("x", "Malformed", 1, rule(DateTime.Today, "RRULE:FREQ=DAILY;COUNT")))))
             using (TestApp app = new TestApp())
             {
                 SignIn(server);
@@ -88,12 +92,12 @@ namespace ObraRo.Tests
                 Assert.Equal(RecurrenceType.Weekly, weekly.RecurrenceType);
                 Assert.Equal(DaysOfWeek.Tuesday | DaysOfWeek.Thursday, weekly.DaysOfWeekMask);
                 Assert.Equal(2, weekly.Interval);
-                Assert.Equal(new DateTime(2027, 12, 31), weekly.PatternEndDate);
+                Assert.Equal(until, weekly.PatternEndDate);
                 Assert.False(weekly.NoEndDate);
 
                 Appointment monthly = Device.Single(a => a.Subject == "Monthly");
                 Assert.Equal(TimeSpan.FromHours(6.5), monthly.Duration);
-                Assert.Equal(DateTime.Today.AddDays(1).Day, monthly.RecurrencePattern.DayOfMonth);
+                Assert.Equal(20, monthly.RecurrencePattern.DayOfMonth);
                 Assert.True(monthly.RecurrencePattern.NoEndDate);
 
                 Assert.Equal(RecurrenceType.NoRecurrence, Device.Single(a => a.Subject == "Malformed").RecurrencePattern.RecurrenceType);

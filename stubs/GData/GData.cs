@@ -54,9 +54,17 @@ namespace Google.GData.Client
 
         public AtomFeed Query(FeedQuery feedQuery)
         {
-            AtomFeed feed = new AtomFeed();
+            AtomFeed feed = CreateFeed();
             feed.Read(this, feedQuery);
             return feed;
+        }
+
+        /// <summary>
+        /// The feed a plain query reads into; a service of one kind of entry gives its own.
+        /// </summary>
+        protected virtual AtomFeed CreateFeed()
+        {
+            return new AtomFeed();
         }
 
         /// <summary>
@@ -408,9 +416,12 @@ namespace Google.GData.Calendar
 
         public EventFeed Query(EventQuery feedQuery)
         {
-            EventFeed feed = new EventFeed();
-            feed.Read(this, feedQuery);
-            return feed;
+            return (EventFeed)base.Query(feedQuery);
+        }
+
+        protected override AtomFeed CreateFeed()
+        {
+            return new EventFeed();
         }
     }
 

@@ -109,6 +109,10 @@ namespace GoogleCalendarServer
                     Save();
                     Respond(context, 201, Output(entry));
                 }
+                else if (stored != null && request.HttpMethod == "GET")
+                {
+                    Respond(context, 200, Feed((string)stored.Element(Atom + "id"), null, new XElement[] { Output(stored) }));
+                }
                 else if (stored != null && request.HttpMethod == "PUT")
                 {
                     XElement entry = Store(XElement.Load(request.InputStream), (string)stored.Element(Atom + "id"), (string)stored.Element(Atom + "published"));
@@ -169,31 +173,94 @@ namespace GoogleCalendarServer
             parameters.TryGetValue("start-max", out max);
             int start = parameters.TryGetValue("start-index", out index) ? int.Parse(index) : 1;
 
-            List<XElement> events = calendar.Elements(Atom + "entry").Where(entry => InWindow(entry, min, max)).ToList();
+            List<XElement> events = calendar.Elements(Atom + "entry").Select(entry => InWindow(Output(entry), min, max))
+                .Where(entry => entry != null).ToList();
             string next = null;
             if (start - 1 + _pageSize < events.Count)
             {
                 parameters["start-index"] = (start + _pageSize).ToString();
                 next = feedUri + "?" + string.Join("&", parameters.Select(pair => pair.Key + "=" + Uri.EscapeDataString(pair.Value)));
             }
-            return Feed(feedUri, next, events.Skip(start - 1).Take(_pageSize).Select(Output));
+            return Feed(feedUri, next, events.Skip(start - 1).Take(_pageSize));
         }
 
         /// <summary>
-        /// A recurring event counts when its series starts before the window's end.
+        /// The entry as served when it overlaps the window, or null. A recurring one gets, as
+        /// Google answers it, one gd:when for each occurrence in the window in place of any stored.
         /// </summary>
-        private static bool InWindow(XElement entry, string min, string max)
+        private static XElement InWindow(XElement entry, string min, string max)
         {
             XElement recurrence = entry.Element(Gd + "recurrence");
-            if (recurrence != null)
+            if (recurrence != null && max != null)
             {
-                string start = recurrence.Value.Split('\r', '\n')[0];
-                return max == null || ParseICal(start.Substring(start.LastIndexOf(':') + 1)) < ParseTime(max);
+                entry.Elements(Gd + "when").Remove();
+                entry.Add(Occurrences(recurrence.Value, min == null ? DateTime.MinValue : ParseTime(min), ParseTime(max)));
+                return entry.Element(Gd + "when") == null ? null : entry;
             }
             XElement when = entry.Element(Gd + "when");
-            return when == null ||
+            return recurrence != null || when == null ||
                 ((max == null || ParseTime((string)when.Attribute("startTime")) < ParseTime(max)) &&
-                 (min == null || ParseTime((string)when.Attribute("endTime")) > ParseTime(min)));
+                 (min == null || ParseTime((string)when.Attribute("endTime")) > ParseTime(min))) ? entry : null;
+        }
+
+        /// <summary>
+        /// The times of the occurrences overlapping min..max: from DTSTART on, every INTERVAL days,
+        /// weeks (on the BYDAY days of weeks that begin on Monday), months or years up to UNTIL,
+        /// each as long as DTSTART..DTEND. A rule of none of these gives DTSTART alone.
+        /// </summary>
+        private static IEnumerable<XElement> Occurrences(string recurrence, DateTime min, DateTime max)
+        {
+            string[] lines = recurrence.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
+            Func<string, string> value = name => lines.Where(line => line.StartsWith(name))
+                .Select(line => line.Substring(line.LastIndexOf(':') + 1)).FirstOrDefault();
+            Dictionary<string, string> rule = new Dictionary<string, string>();
+            foreach (string[] part in (value("RRULE") ?? string.Empty).Split(';').Select(part => part.Split('=')).Where(part => part.Length == 2))
+            {
+                rule[part[0]] = part[1];
+            }
+            string frequency, interval, until, days;
+            rule.TryGetValue("FREQ", out frequency);
+            int step = rule.TryGetValue("INTERVAL", out interval) ? Math.Max(1, int.Parse(interval)) : 1;
+            string[] byDay = rule.TryGetValue("BYDAY", out days) ? days.Split(',') : null;
+            string[] codes = { "SU", "MO", "TU", "WE", "TH", "FR", "SA" };
+
+            DateTime first = ParseICal(value("DTSTART"));
+            TimeSpan length = ParseICal(value("DTEND") ?? value("DTSTART")) - first;
+            DateTime last = rule.TryGetValue("UNTIL", out until) ? ParseICal(until.TrimEnd('Z')) : DateTime.MaxValue;
+            string format = value("DTSTART").Length == 8 ? "yyyy-MM-dd" : "yyyy-MM-ddTHH:mm:ss";
+            Func<int, DateTime> begin;
+            switch (frequency)
+            {
+                case "WEEKLY":
+                    DateTime monday = first.AddDays(-(((int)first.DayOfWeek + 6) % 7));
+                    begin = period => monday.AddDays(7 * period);
+                    break;
+                case "MONTHLY":
+                    begin = period => first.AddMonths(period);
+                    break;
+                case "YEARLY":
+                    begin = period => first.AddYears(period);
+                    break;
+                default:
+                    begin = period => first.AddDays(period);
+                    last = frequency == "DAILY" ? last : first;
+                    break;
+            }
+
+            for (int period = 0; begin(period) < max && begin(period) <= last; period += step)
+            {
+                DateTime from = begin(period);
+                // A month or year without DTSTART's day (the 31st, 29 February) has no occurrence.
+                IEnumerable<DateTime> starts = frequency == "WEEKLY" ?
+                    Enumerable.Range(0, 7).Select(day => from.AddDays(day))
+                        .Where(day => byDay == null ? day.DayOfWeek == first.DayOfWeek : byDay.Contains(codes[(int)day.DayOfWeek])) :
+                    new DateTime[] { from }.Where(day => frequency == "DAILY" || day.Day == first.Day);
+                foreach (DateTime start in starts.Where(start => start >= first && start <= last && start < max && start + length > min))
+                {
+                    yield return new XElement(Gd + "when", new XAttribute("startTime", start.ToString(format, CultureInfo.InvariantCulture)),
+                        new XAttribute("endTime", (start + length).ToString(format, CultureInfo.InvariantCulture)));
+                }
+            }
         }
 
         /// <summary>
