@@ -893,7 +893,10 @@ namespace ObraRo
             foreach (Appointment listed in appointments)
             {
                 if (!_runThread)
+                {
+                    _wasCancelled = true;
                     break;
+                }
 
                 _statusText = string.Format("Checking local event {0} of {1}...",
                     (_processedEvents + 1), _totalEvents.ToString());
@@ -944,6 +947,16 @@ namespace ObraRo
 
                 if (entry != null)
                 {
+                    // The attendees go as participants, read back as recipients by the download.
+                    entry.Participants.Clear();
+                    foreach (Recipient recipient in appointment.Recipients)
+                    {
+                        Who attendee = new Who();
+                        attendee.ValueString = recipient.Name;
+                        attendee.Email = recipient.Address;
+                        entry.Participants.Add(attendee);
+                    }
+
                     entry.Recurrence = null;
                     if (appointment.RecurrencePattern.RecurrenceType != RecurrenceType.NoRecurrence)
                     {

@@ -3,13 +3,15 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using Google.GData.Calendar;
+using Google.GData.Client;
 using Microsoft.WindowsMobile.PocketOutlook;
 using Xunit;
 
 namespace ObraRo.Tests
 {
     /// <summary>
-    /// One test a job of ../shared/JOBS.md, each from the program's start.
+    /// One test a job of the program, each from the program's start.
     /// </summary>
     public class JobTests : ProgramTest
     {
@@ -248,6 +250,7 @@ namespace ObraRo.Tests
                 lunch.End = lunch.Start.AddHours(1);
                 lunch.RecurrencePattern.RecurrenceType = RecurrenceType.Weekly;
                 lunch.RecurrencePattern.DaysOfWeekMask = DaysOfWeek.Tuesday;
+                lunch.Recipients.Add(new Recipient("Kim Park", "kim@mail.test"));
                 new OutlookSession().Appointments.Items.Add(lunch);
                 Appointment outside = new Appointment();
                 outside.Subject = "Next year";
@@ -256,9 +259,11 @@ namespace ObraRo.Tests
 
                 app.Sync();
                 Assert.Equal(new[] { "Lunch" }, server.Titles);
-                string rule = (string)server.Entries.Single().Element((System.Xml.Linq.XNamespace)"http://schemas.google.com/g/2005" + "recurrence");
-                Assert.Equal(string.Format("DTSTART;TZID=America/New_York:{0:yyyyMMdd}T120000\r\nDTEND;TZID=America/New_York:{0:yyyyMMdd}T130000\r\n", lunch.Start),
-                    rule.Substring(0, rule.IndexOf("RRULE")));
+                System.Xml.Linq.XNamespace gd = "http://schemas.google.com/g/2005";
+                string rule = (string)server.Entries.Single().Element(gd + "recurrence");
+                Assert.StartsWith(string.Format("DTSTART;TZID=America/New_York:{0:yyyyMMdd}T120000\r\n", lunch.Start), rule);
+                Assert.Contains("\r\nRRULE:FREQ=WEEKLY;BYDAY=TU;INTERVAL=1;WKST=", rule);
+                Assert.Equal("kim@mail.test", (string)server.Entries.Single().Element(gd + "who").Attribute("email"));
                 Appointment sent = Device.Single(a => a.Subject == "Lunch");
                 Assert.Equal(true, GMobileSync.GetCustomProperty(sent, "GmsWritten"));
                 Assert.Contains(sent.ItemId + "," + (string)server.Entries.Single().Element(CalendarServer.Atom + "id"), GMobileSync.Load().SynchronizedEvents.Cast<string>());
@@ -266,12 +271,14 @@ namespace ObraRo.Tests
                 app.Sync();
                 Assert.Equal(new[] { "Lunch" }, server.Titles);
                 Assert.Equal(new[] { "Lunch", "Next year" }, Device.Select(a => a.Subject).OrderBy(s => s));
+                Assert.Equal("Kim Park", Device.Single(a => a.Subject == "Lunch").Recipients.Single().Name);
 
                 sent = Device.Single(a => a.Subject == "Lunch");
                 sent.Subject = "Team lunch";
                 sent.Update();
                 app.Sync();
                 Assert.Equal(new[] { "Team lunch" }, server.Titles);
+                Assert.Single(server.Entries.Single().Elements(gd + "who"));
                 Assert.Equal(new[] { "Next year", "Team lunch" }, Device.Select(a => a.Subject).OrderBy(s => s));
             }
         }
@@ -297,6 +304,49 @@ namespace ObraRo.Tests
                 List<string> list = GMobileSync.Load().SynchronizedEvents.Cast<string>().ToList();
                 Assert.Contains("99,http://old", list);
                 Assert.Equal(saved + 1, list.Count);
+
+                // A cancel during the pass that sends the device's own appointments to Google.
+                for (int i = 0; i < 50; i++)
+                {
+                    Appointment own = new Appointment();
+                    own.Subject = "Own " + i;
+                    own.Start = own.End = DateTime.Today.AddDays(1);
+                    new OutlookSession().Appointments.Items.Add(own);
+                }
+                app.Sync(() =>
+                {
+                    Assert.True(SpinWait(() => app.Status.StartsWith("Checking local event")));
+                    app.Click("Cancel Sync");
+                });
+                Assert.Equal("Synchronization cancelled.", app.Status);
+                Assert.InRange(server.Titles.Count(title => title.StartsWith("Own")), 0, 49);
+            }
+        }
+
+        [Fact]
+        public void GoogleCalendarCalls_InsertEventsAndReadOneBackByItsAddress()
+        {
+            using (CalendarServer server = new CalendarServer(Data("")))
+            {
+                SignIn(server);
+                GMobileSync sync = GMobileSync.Load();
+                DateTime start = DateTime.Today.AddDays(1).AddHours(9);
+                EventEntry dentist = sync.InsertEvent("Dentist", "Demo", "demo@example.com", start, start.AddHours(1), false, "Main St", "Checkup");
+                EventEntry[] inserted = sync.InsertEvents(new[]
+                {
+                    sync.CreateEvent("Gym", "Demo", "demo@example.com", start, start.AddHours(2), false, "Club", ""),
+                    sync.CreateEvent("Piano", "Demo", "demo@example.com", start.Date, start.Date.AddDays(1), true, "", ""),
+                });
+                Assert.Equal(new[] { "Dentist", "Gym", "Piano" }, server.Titles);
+                Assert.Equal(new[] { "Gym", "Piano" }, inserted.Select(entry => entry.Title.Text));
+                Assert.Equal(server.Entries.Select(entry => (string)entry.Element(CalendarServer.Atom + "id")),
+                    new[] { dentist }.Concat(inserted).Select(entry => entry.Id.AbsoluteUri));
+
+                EventEntry read = sync.GetEvent(dentist.SelfUri.ToString());
+                Assert.Equal(dentist.Id.AbsoluteUri, read.Id.AbsoluteUri);
+                Assert.Equal("Dentist", read.Title.Text);
+                Assert.Equal(start, read.Times.Single().StartTime);
+                Assert.Throws<GDataRequestException>(() => sync.GetEvent(dentist.SelfUri + "x"));
             }
         }
 

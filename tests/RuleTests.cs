@@ -57,7 +57,20 @@ namespace ObraRo.Tests
         [Fact]
         public void CreateRecurrenceRule_WritesWeeklyDaysAndIntervalAndYearlyWithoutInterval()
         {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
             Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+            try
+            {
+                AssertRules();
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        private static void AssertRules()
+        {
             Appointment weekly = Meeting();
             weekly.RecurrencePattern.RecurrenceType = RecurrenceType.Weekly;
             weekly.RecurrencePattern.DaysOfWeekMask = DaysOfWeek.Wednesday | DaysOfWeek.Monday;
