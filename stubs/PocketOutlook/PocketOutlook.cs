@@ -28,6 +28,7 @@ namespace Microsoft.WindowsMobile.PocketOutlook
         Daily,
         Weekly,
         Monthly,
+        MonthByNumber,
         Yearly,
         YearByNumber
     }
@@ -178,6 +179,7 @@ namespace Microsoft.WindowsMobile.PocketOutlook
         public Month MonthOfYear { get; set; }
         public DaysOfWeek DaysOfWeekMask { get; set; }
         public int Interval { get; set; }
+        public int Instance { get; set; }
         public DateTime PatternStartDate { get; set; }
         public DateTime PatternEndDate { get; set; }
         public bool NoEndDate { get; set; }
@@ -194,6 +196,7 @@ namespace Microsoft.WindowsMobile.PocketOutlook
             MonthOfYear = Month.January;
             DaysOfWeekMask = 0;
             Interval = 1;
+            Instance = 0;
             PatternStartDate = DateTime.MinValue;
             PatternEndDate = DateTime.MinValue;
             NoEndDate = false;
@@ -266,6 +269,7 @@ namespace Microsoft.WindowsMobile.PocketOutlook
                 _recurrencePattern.MonthOfYear = (Month)Enum.Parse(typeof(Month), (string)recurrence.Attribute("month"));
                 _recurrencePattern.DaysOfWeekMask = (DaysOfWeek)Enum.Parse(typeof(DaysOfWeek), (string)recurrence.Attribute("daysOfWeek"));
                 _recurrencePattern.Interval = (int)recurrence.Attribute("interval");
+                _recurrencePattern.Instance = (int?)recurrence.Attribute("instance") ?? 0;
                 _recurrencePattern.PatternStartDate = (DateTime)recurrence.Attribute("patternStart");
                 _recurrencePattern.PatternEndDate = (DateTime)recurrence.Attribute("patternEnd");
                 _recurrencePattern.NoEndDate = (bool)recurrence.Attribute("noEndDate");
@@ -354,6 +358,7 @@ namespace Microsoft.WindowsMobile.PocketOutlook
                     new XAttribute("month", _recurrencePattern.MonthOfYear),
                     new XAttribute("daysOfWeek", _recurrencePattern.DaysOfWeekMask),
                     new XAttribute("interval", _recurrencePattern.Interval),
+                    new XAttribute("instance", _recurrencePattern.Instance),
                     new XAttribute("patternStart", _recurrencePattern.PatternStartDate),
                     new XAttribute("patternEnd", _recurrencePattern.PatternEndDate),
                     new XAttribute("noEndDate", _recurrencePattern.NoEndDate)));
