@@ -104,6 +104,24 @@ namespace ObraRo
             set { _password = value; }
         }
 
+        /// <summary>
+        /// The password as the settings file keeps it, encrypted for the current user. A file
+        /// saved before holds it clear as Password, which is still read.
+        /// </summary>
+        public string ProtectedPassword
+        {
+            get { return Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(_password), null, DataProtectionScope.CurrentUser)); }
+            set { _password = Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(value), null, DataProtectionScope.CurrentUser)); }
+        }
+
+        /// <summary>
+        /// The settings file keeps the password as ProtectedPassword only.
+        /// </summary>
+        public bool ShouldSerializePassword()
+        {
+            return false;
+        }
+
         public string Timezone
         {
             get { return _timezone; }
@@ -206,8 +224,8 @@ namespace ObraRo
                 Directory.CreateDirectory(ApplicationDataDirectory);
             }
             
-            // Every public read/write property, including Password, is serialized into the XML
-            // file as written. If serialization throws, the writer is not closed.
+            // Every public read/write property but Password, which goes as ProtectedPassword, is
+            // serialized into the XML file. If serialization throws, the writer is not closed.
             StreamWriter sw = new StreamWriter(DataFile);
             XmlSerializer serializer = new XmlSerializer(typeof(GMobileSync));
             serializer.Serialize(sw, this);

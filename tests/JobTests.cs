@@ -91,6 +91,7 @@ namespace ObraRo.Tests
                 TestApp.Press(dialog, "Save");
                 TestApp.WaitClosed(dialog);
                 Assert.Equal("demo", GMobileSync.Load().Password);
+                Assert.DoesNotContain(">demo<", File.ReadAllText(GMobileSync.DataFile));
                 Assert.Empty(app.Sync());
                 Assert.Equal("Synchronization complete!", app.Status);
                 Assert.Single(Device);

@@ -157,6 +157,10 @@ namespace ObraRo.Tests
             Assert.Equal("Family;Work", loaded.SyncExclusionList);
             Assert.Equal(new[] { "1,http://a" }, loaded.SynchronizedEvents.Cast<string>());
 
+            // A file saved before the password was kept encrypted.
+            File.WriteAllText(GMobileSync.DataFile, "<GMobileSync><Username>a</Username><Password>old</Password></GMobileSync>");
+            Assert.Equal("old", GMobileSync.Load().Password);
+
             File.WriteAllText(GMobileSync.DataFile, "<GMobileSync><Username>");
             GMobileSync defaults = GMobileSync.Load();
             Assert.Equal(string.Empty, defaults.Username);
