@@ -711,8 +711,8 @@ namespace ObraRo
             EventQuery query = new EventQuery(privateFullUri);
             EventFeed calFeed = _calendarService.Query(query);
             
-            // The array is sized to the input. When an insert fails, the later results shift down
-            // and the trailing slots stay null, so positions do not line up with the input.
+            // The array is sized to the input. When an insert fails, its slot stays null, so each
+            // result stands at its event's position.
             EventEntry[] insertedEntries = new EventEntry[events.Length];
             
             int entriesInserted = 0;
@@ -723,12 +723,12 @@ namespace ObraRo
                 try
                 {
                     insertedEntries[entriesInserted] = calFeed.Insert<EventEntry>(eventEntry);
-                    entriesInserted++;
                 }
                 catch (System.Exception) 
                 {
                     // Skip, this event already exists    
                 }
+                entriesInserted++;
             }
             
             return insertedEntries;
