@@ -794,8 +794,9 @@ namespace ObraRo
             string eventStartDate = appointment.Start.ToString(@"yyyyMMdd");
             string eventStartTime = appointment.Start.ToString(@"HHmmss");
             // The week start is looked up in the current culture, so the same appointment can
-            // produce a different WKST value on devices with different regional settings.
-            string weekStart = DateTimeFormatInfo.CurrentInfo.ShortestDayNames[(int)DateTimeFormatInfo.CurrentInfo.FirstDayOfWeek].ToUpper();
+            // produce a different WKST value on devices with different regional settings. Day
+            // codes are the invariant culture's two-letter names, whatever the device's language.
+            string weekStart = DateTimeFormatInfo.InvariantInfo.ShortestDayNames[(int)DateTimeFormatInfo.CurrentInfo.FirstDayOfWeek].ToUpper();
             string dayMaskString = string.Empty;
             string recurType = string.Empty;
             string intervalString = string.Empty;
@@ -803,7 +804,9 @@ namespace ObraRo
             // An end time before the start gives a negative value.
             TimeSpan eventDuration = appointment.End.Subtract(appointment.Start);
             
-            if (appointment.RecurrencePattern.RecurrenceType == RecurrenceType.Weekly)
+            if (appointment.RecurrencePattern.RecurrenceType == RecurrenceType.Weekly ||
+                appointment.RecurrencePattern.RecurrenceType == RecurrenceType.MonthByNumber ||
+                appointment.RecurrencePattern.RecurrenceType == RecurrenceType.YearByNumber)
             {
                 recurType = "WEEKLY";
                 
@@ -811,37 +814,37 @@ namespace ObraRo
                 // are always added in Sunday-to-Saturday order, whatever the week start is.
                 if ((appointment.RecurrencePattern.DaysOfWeekMask | DaysOfWeek.Sunday) == appointment.RecurrencePattern.DaysOfWeekMask)
                 {
-                    dayMaskString += DateTimeFormatInfo.CurrentInfo.ShortestDayNames[(int)DayOfWeek.Sunday] + ",";
+                    dayMaskString += DateTimeFormatInfo.InvariantInfo.ShortestDayNames[(int)DayOfWeek.Sunday] + ",";
                 }
 
                 if ((appointment.RecurrencePattern.DaysOfWeekMask | DaysOfWeek.Monday) == appointment.RecurrencePattern.DaysOfWeekMask)
                 {
-                    dayMaskString += DateTimeFormatInfo.CurrentInfo.ShortestDayNames[(int)DayOfWeek.Monday] + ",";
+                    dayMaskString += DateTimeFormatInfo.InvariantInfo.ShortestDayNames[(int)DayOfWeek.Monday] + ",";
                 }
 
                 if ((appointment.RecurrencePattern.DaysOfWeekMask | DaysOfWeek.Tuesday) == appointment.RecurrencePattern.DaysOfWeekMask)
                 {
-                    dayMaskString += DateTimeFormatInfo.CurrentInfo.ShortestDayNames[(int)DayOfWeek.Tuesday] + ",";
+                    dayMaskString += DateTimeFormatInfo.InvariantInfo.ShortestDayNames[(int)DayOfWeek.Tuesday] + ",";
                 }
 
                 if ((appointment.RecurrencePattern.DaysOfWeekMask | DaysOfWeek.Wednesday) == appointment.RecurrencePattern.DaysOfWeekMask)
                 {
-                    dayMaskString += DateTimeFormatInfo.CurrentInfo.ShortestDayNames[(int)DayOfWeek.Wednesday] + ",";
+                    dayMaskString += DateTimeFormatInfo.InvariantInfo.ShortestDayNames[(int)DayOfWeek.Wednesday] + ",";
                 }
                 
                 if ((appointment.RecurrencePattern.DaysOfWeekMask | DaysOfWeek.Thursday) == appointment.RecurrencePattern.DaysOfWeekMask)
                 {
-                    dayMaskString += DateTimeFormatInfo.CurrentInfo.ShortestDayNames[(int)DayOfWeek.Thursday] + ",";
+                    dayMaskString += DateTimeFormatInfo.InvariantInfo.ShortestDayNames[(int)DayOfWeek.Thursday] + ",";
                 }
                 
                 if ((appointment.RecurrencePattern.DaysOfWeekMask | DaysOfWeek.Friday) == appointment.RecurrencePattern.DaysOfWeekMask)
                 {
-                    dayMaskString += DateTimeFormatInfo.CurrentInfo.ShortestDayNames[(int)DayOfWeek.Friday] + ",";
+                    dayMaskString += DateTimeFormatInfo.InvariantInfo.ShortestDayNames[(int)DayOfWeek.Friday] + ",";
                 }
                 
                 if ((appointment.RecurrencePattern.DaysOfWeekMask | DaysOfWeek.Saturday) == appointment.RecurrencePattern.DaysOfWeekMask)
                 {
-                    dayMaskString += DateTimeFormatInfo.CurrentInfo.ShortestDayNames[(int)DayOfWeek.Saturday] + ",";
+                    dayMaskString += DateTimeFormatInfo.InvariantInfo.ShortestDayNames[(int)DayOfWeek.Saturday] + ",";
                 }
             
             
@@ -868,9 +871,19 @@ namespace ObraRo
             {
                 recurType = "DAILY";
             }
+
+            // An nth-weekday pattern recurs on the Instance-th of its BYDAY days in the month, or in
+            // MonthOfYear; instance 5 is the last.
+            if (appointment.RecurrencePattern.RecurrenceType == RecurrenceType.MonthByNumber ||
+                appointment.RecurrencePattern.RecurrenceType == RecurrenceType.YearByNumber)
+            {
+                recurType = (appointment.RecurrencePattern.RecurrenceType == RecurrenceType.MonthByNumber) ?
+                    "MONTHLY" : "YEARLY;BYMONTH=" + (int)appointment.RecurrencePattern.MonthOfYear;
+                dayMaskString += "BYSETPOS=" + ((appointment.RecurrencePattern.Instance == 5) ? -1 : appointment.RecurrencePattern.Instance) + ";";
+            }
         
             // Yearly, year-by-number and non-recurring patterns get no INTERVAL part. Every other
-            // type, including ones that matched no FREQ branch above, gets one.
+            // type gets one.
             if (appointment.RecurrencePattern.RecurrenceType != RecurrenceType.Yearly &&
                 appointment.RecurrencePattern.RecurrenceType != RecurrenceType.YearByNumber &&
                 appointment.RecurrencePattern.RecurrenceType != RecurrenceType.NoRecurrence)
@@ -881,9 +894,6 @@ namespace ObraRo
             // Worked example: a weekly Monday and Wednesday meeting every 2 weeks, starting at
             // 09:30:00 and lasting one hour, with a Sunday week start, gives
             // "DTSTART;TZID=America/New_York:20240101T093000\r\nDURATION:PT3600S\r\nRRULE:FREQ=WEEKLY;BYDAY=MO,WE;INTERVAL=2;WKST=SU".
-            // The day codes come from the current culture's shortest day names, so the codes only
-            // match the two-letter form under a culture whose shortest names are those two
-            // letters.
             string recurRule = "DTSTART;TZID={0}:{1}T{2}\r\nDURATION:PT{3}S\r\nRRULE:FREQ={4};{5}{6}WKST={7}";
             recurRule = string.Format(recurRule, timezone,
                             eventStartDate,
@@ -895,6 +905,16 @@ namespace ObraRo
                             weekStart);
             
             return recurRule;
+        }
+
+        /// <summary>
+        /// Makes a monthly or yearly pattern recur on the nth of its days: instance "2" is the
+        /// second, and "-1", the last, is instance 5.
+        /// </summary>
+        internal static void SetRecurrenceInstance(RecurrencePattern pattern, string instance)
+        {
+            pattern.RecurrenceType = (pattern.RecurrenceType == RecurrenceType.Yearly) ? RecurrenceType.YearByNumber : RecurrenceType.MonthByNumber;
+            pattern.Instance = (instance == "-1") ? 5 : Convert.ToInt32(instance);
         }
 
         /// <summary>

@@ -487,6 +487,9 @@ namespace ObraRo
                                             string[] sFormats = new string[] { "r", "s", "u", "yyyyMMdd", "yyyyMMddTHHmmss" };
                                             item.Start = DateTime.ParseExact(Date_START_Value, sFormats, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AdjustToUniversal);
                                             item.End = DateTime.ParseExact(Date_END_Value, sFormats, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AdjustToUniversal);
+                                            // An entry without Times starts at its DTSTART.
+                                            if (entry.Times == null || entry.Times.Count == 0)
+                                                Start = item.Start;
                                             // With 09:00 to 15:30 the duration is 6 hours 30
                                             // minutes.
                                             item.Duration = item.End.Subtract(item.Start);
@@ -533,8 +536,7 @@ namespace ObraRo
                                                                 case "MONTHLY":
                                                                     item.RecurrencePattern.RecurrenceType = RecurrenceType.Monthly;
                                                                     // The day comes from the local Start taken from
-                                                                    // entry.Times, not from the start parsed out of the
-                                                                    // recurrence text above.
+                                                                    // entry.Times, or from DTSTART when it has none.
                                                                     item.RecurrencePattern.DayOfMonth = Start.Day;
                                                                     break;
                                                                 case "YEARLY":
@@ -586,14 +588,20 @@ namespace ObraRo
                                                             break;
                                                         case "BYDAY":
                                                             aDays = value.Split(',');
+                                                            // Google's days replace the item's old ones.
+                                                            item.RecurrencePattern.DaysOfWeekMask = 0;
                                                             foreach (string day in aDays)
                                                             {
-                                                                switch (day.ToUpper())
+                                                                // A numbered day, "2TU" for the second Tuesday,
+                                                                // is "TU" with BYSETPOS=2.
+                                                                string code = day.TrimStart('+', '-', '0', '1', '2', '3', '4', '5', '6', '7', '8', '9');
+                                                                if (code.Length < day.Length)
+                                                                    GMobileSync.SetRecurrenceInstance(item.RecurrencePattern, day.Substring(0, day.Length - code.Length));
+                                                                switch (code.ToUpper())
                                                                 {
                                                                     case "SU":
                                                                         // Days accumulate in the mask, so "MO,WE" gives
-                                                                        // Monday | Wednesday. Values with a numeric prefix,
-                                                                        // such as "1MO", match no case and are skipped.
+                                                                        // Monday | Wednesday.
                                                                         item.RecurrencePattern.DaysOfWeekMask |=
                                                                             DaysOfWeek.Sunday;
                                                                         break;
@@ -623,6 +631,9 @@ namespace ObraRo
                                                                         break;
                                                                 }
                                                             }
+                                                            break;
+                                                        case "BYSETPOS":
+                                                            GMobileSync.SetRecurrenceInstance(item.RecurrencePattern, value);
                                                             break;
                                                         case "INTERVAL":
                                                             // A non-numeric interval throws and clears the

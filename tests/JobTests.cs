@@ -253,34 +253,45 @@ namespace ObraRo.Tests
                 lunch.RecurrencePattern.DaysOfWeekMask = DaysOfWeek.Tuesday;
                 lunch.Recipients.Add(new Recipient("Kim Park", "kim@mail.test"));
                 new OutlookSession().Appointments.Items.Add(lunch);
+                Appointment club = new Appointment();
+                club.Subject = "Club";
+                club.Start = club.End = DateTime.Today.AddDays(2).AddHours(19);
+                club.RecurrencePattern.RecurrenceType = RecurrenceType.MonthByNumber;
+                club.RecurrencePattern.DaysOfWeekMask = DaysOfWeek.Thursday;
+                club.RecurrencePattern.Instance = 5;
+                new OutlookSession().Appointments.Items.Add(club);
                 Appointment outside = new Appointment();
                 outside.Subject = "Next year";
                 outside.Start = outside.End = DateTime.Today.AddDays(300);
                 new OutlookSession().Appointments.Items.Add(outside);
 
                 app.Sync();
-                Assert.Equal(new[] { "Lunch" }, server.Titles);
+                Assert.Equal(new[] { "Club", "Lunch" }, server.Titles);
                 System.Xml.Linq.XNamespace gd = "http://schemas.google.com/g/2005";
-                string rule = (string)server.Entries.Single().Element(gd + "recurrence");
+                Func<string, System.Xml.Linq.XElement> sentAs = title => server.Entries.Single(e => (string)e.Element(CalendarServer.Atom + "title") == title);
+                Assert.Contains("\r\nRRULE:FREQ=MONTHLY;BYDAY=TH;BYSETPOS=-1;INTERVAL=1;WKST=", (string)sentAs("Club").Element(gd + "recurrence"));
+                string rule = (string)sentAs("Lunch").Element(gd + "recurrence");
                 Assert.StartsWith(string.Format("DTSTART;TZID=America/New_York:{0:yyyyMMdd}T120000\r\n", lunch.Start), rule);
                 Assert.Contains("\r\nRRULE:FREQ=WEEKLY;BYDAY=TU;INTERVAL=1;WKST=", rule);
-                Assert.Equal("kim@mail.test", (string)server.Entries.Single().Element(gd + "who").Attribute("email"));
+                Assert.Equal("kim@mail.test", (string)sentAs("Lunch").Element(gd + "who").Attribute("email"));
                 Appointment sent = Device.Single(a => a.Subject == "Lunch");
                 Assert.Equal(true, GMobileSync.GetCustomProperty(sent, "GmsWritten"));
-                Assert.Contains(sent.ItemId + "," + (string)server.Entries.Single().Element(CalendarServer.Atom + "id"), GMobileSync.Load().SynchronizedEvents.Cast<string>());
+                Assert.Contains(sent.ItemId + "," + (string)sentAs("Lunch").Element(CalendarServer.Atom + "id"), GMobileSync.Load().SynchronizedEvents.Cast<string>());
 
                 app.Sync();
-                Assert.Equal(new[] { "Lunch" }, server.Titles);
-                Assert.Equal(new[] { "Lunch", "Next year" }, Device.Select(a => a.Subject).OrderBy(s => s));
+                Assert.Equal(new[] { "Club", "Lunch" }, server.Titles);
+                Assert.Equal(new[] { "Club", "Lunch", "Next year" }, Device.Select(a => a.Subject).OrderBy(s => s));
                 Assert.Equal("Kim Park", Device.Single(a => a.Subject == "Lunch").Recipients.Single().Name);
+                RecurrencePattern nth = Device.Single(a => a.Subject == "Club").RecurrencePattern;
+                Assert.Equal(new object[] { RecurrenceType.MonthByNumber, DaysOfWeek.Thursday, 5 }, new object[] { nth.RecurrenceType, nth.DaysOfWeekMask, nth.Instance });
 
                 sent = Device.Single(a => a.Subject == "Lunch");
                 sent.Subject = "Team lunch";
                 sent.Update();
                 app.Sync();
-                Assert.Equal(new[] { "Team lunch" }, server.Titles);
-                Assert.Single(server.Entries.Single().Elements(gd + "who"));
-                Assert.Equal(new[] { "Next year", "Team lunch" }, Device.Select(a => a.Subject).OrderBy(s => s));
+                Assert.Equal(new[] { "Club", "Team lunch" }, server.Titles);
+                Assert.Single(sentAs("Team lunch").Elements(gd + "who"));
+                Assert.Equal(new[] { "Club", "Next year", "Team lunch" }, Device.Select(a => a.Subject).OrderBy(s => s));
             }
         }
 

@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using Google.GData.Calendar;
 using Google.GData.Extensions;
 using Microsoft.WindowsMobile.PocketOutlook;
 using Xunit;
@@ -58,7 +59,8 @@ namespace ObraRo.Tests
         public void CreateRecurrenceRule_WritesWeeklyDaysAndIntervalAndYearlyWithoutInterval()
         {
             CultureInfo culture = Thread.CurrentThread.CurrentCulture;
-            Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+            // Day codes are English whatever the device's language; the week starts on its first day.
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("fr-FR");
             try
             {
                 AssertRules();
@@ -75,13 +77,20 @@ namespace ObraRo.Tests
             weekly.RecurrencePattern.RecurrenceType = RecurrenceType.Weekly;
             weekly.RecurrencePattern.DaysOfWeekMask = DaysOfWeek.Wednesday | DaysOfWeek.Monday;
             weekly.RecurrencePattern.Interval = 2;
-            Assert.Equal("DTSTART;TZID=America/New_York:20240101T093000\r\nDURATION:PT3600S\r\nRRULE:FREQ=WEEKLY;BYDAY=MO,WE;INTERVAL=2;WKST=SU",
+            Assert.Equal("DTSTART;TZID=America/New_York:20240101T093000\r\nDURATION:PT3600S\r\nRRULE:FREQ=WEEKLY;BYDAY=MO,WE;INTERVAL=2;WKST=MO",
                 GMobileSync.CreateRecurrenceRule(weekly, "America/New_York"));
 
             Appointment yearly = Meeting();
             yearly.RecurrencePattern.RecurrenceType = RecurrenceType.Yearly;
             yearly.RecurrencePattern.Interval = 2;
-            Assert.EndsWith("\r\nRRULE:FREQ=YEARLY;WKST=SU", GMobileSync.CreateRecurrenceRule(yearly, "Europe/Rome"));
+            Assert.EndsWith("\r\nRRULE:FREQ=YEARLY;WKST=MO", GMobileSync.CreateRecurrenceRule(yearly, "Europe/Rome"));
+
+            // The fourth Thursday of November.
+            yearly.RecurrencePattern.RecurrenceType = RecurrenceType.YearByNumber;
+            yearly.RecurrencePattern.MonthOfYear = Month.November;
+            yearly.RecurrencePattern.DaysOfWeekMask = DaysOfWeek.Thursday;
+            yearly.RecurrencePattern.Instance = 4;
+            Assert.EndsWith("\r\nRRULE:FREQ=YEARLY;BYMONTH=11;BYDAY=TH;BYSETPOS=4;WKST=MO", GMobileSync.CreateRecurrenceRule(yearly, "Europe/Rome"));
         }
 
         [Fact]
@@ -95,6 +104,7 @@ namespace ObraRo.Tests
             using (CalendarServer server = new CalendarServer(Data(
                 Event("w", "Weekly", 1, rule(DateTime.Today.AddDays(-14), "RRULE:FREQ=WEEKLY;BYDAY=TU,TH;INTERVAL=2;UNTIL=" + until.ToString("yyyyMMdd") + "T000000Z&#xD;\n")) +
                 Event("m", "Monthly", 1, rule(twentieth, "RRULE:FREQ=MONTHLY;INTERVAL=1&#xD;\n")) +
+                Event("n", "Second Tuesday", 1, rule(DateTime.Today, "RRULE:FREQ=MONTHLY;BYDAY=2TU&#xD;\n")) +
                 Event("x", "Malformed", 1, rule(DateTime.Today, "RRULE:FREQ=DAILY;COUNT")))))
             using (TestApp app = new TestApp())
             {
@@ -114,6 +124,16 @@ namespace ObraRo.Tests
                 Assert.True(monthly.RecurrencePattern.NoEndDate);
 
                 Assert.Equal(RecurrenceType.NoRecurrence, Device.Single(a => a.Subject == "Malformed").RecurrencePattern.RecurrenceType);
+
+                RecurrencePattern nth = Device.Single(a => a.Subject == "Second Tuesday").RecurrencePattern;
+                Assert.Equal(new object[] { RecurrenceType.MonthByNumber, DaysOfWeek.Tuesday, 2 }, new object[] { nth.RecurrenceType, nth.DaysOfWeekMask, nth.Instance });
+
+                // The days changed on Google replace the old ones at the next Sync.
+                EventEntry changed = GMobileSync.Load().GetEvent((string)GMobileSync.GetCustomProperty(Device.Single(a => a.Subject == "Weekly"), "GmsSelfUri"));
+                changed.Recurrence.Value = changed.Recurrence.Value.Replace("BYDAY=TU,TH", "BYDAY=MO");
+                changed.Update();
+                app.Sync();
+                Assert.Equal(DaysOfWeek.Monday, Device.Single(a => a.Subject == "Weekly").RecurrencePattern.DaysOfWeekMask);
             }
         }
 
