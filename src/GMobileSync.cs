@@ -791,8 +791,8 @@ namespace ObraRo
         {
             // Create Google Calendar-compatible recurrence rule string
             
-            string eventStartDate = appointment.Start.ToString(@"yyyyMMdd");
-            string eventStartTime = appointment.Start.ToString(@"HHmmss");
+            string eventStartDate = appointment.Start.ToString(@"yyyyMMdd", CultureInfo.InvariantCulture);
+            string eventStartTime = appointment.Start.ToString(@"HHmmss", CultureInfo.InvariantCulture);
             // The week start is looked up in the current culture, so the same appointment can
             // produce a different WKST value on devices with different regional settings. Day
             // codes are the invariant culture's two-letter names, whatever the device's language.

@@ -644,7 +644,7 @@ namespace ObraRo
                                                             // Only the first eight characters are parsed. So
                                                             // "20071231T000000Z" ends the pattern on 31 December
                                                             // 2007, and the time is dropped.
-                                                            DateTime RecurEnd = DateTime.ParseExact(value.Substring(0, 8), "yyyyMMdd", null);
+                                                            DateTime RecurEnd = DateTime.ParseExact(value.Substring(0, 8), "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture);
                                                             item.RecurrencePattern.PatternStartDate = Start;
                                                             item.RecurrencePattern.PatternEndDate = RecurEnd;
                                                             updateStartDate = false;

@@ -59,8 +59,8 @@ namespace ObraRo.Tests
         public void CreateRecurrenceRule_WritesWeeklyDaysAndIntervalAndYearlyWithoutInterval()
         {
             CultureInfo culture = Thread.CurrentThread.CurrentCulture;
-            // Day codes are English whatever the device's language; the week starts on its first day.
-            Thread.CurrentThread.CurrentCulture = new CultureInfo("fr-FR");
+            // Dates and day codes are written alike whatever the device's language and calendar.
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("th-TH");
             try
             {
                 AssertRules();
@@ -77,20 +77,20 @@ namespace ObraRo.Tests
             weekly.RecurrencePattern.RecurrenceType = RecurrenceType.Weekly;
             weekly.RecurrencePattern.DaysOfWeekMask = DaysOfWeek.Wednesday | DaysOfWeek.Monday;
             weekly.RecurrencePattern.Interval = 2;
-            Assert.Equal("DTSTART;TZID=America/New_York:20240101T093000\r\nDURATION:PT3600S\r\nRRULE:FREQ=WEEKLY;BYDAY=MO,WE;INTERVAL=2;WKST=MO",
+            Assert.Equal("DTSTART;TZID=America/New_York:20240101T093000\r\nDURATION:PT3600S\r\nRRULE:FREQ=WEEKLY;BYDAY=MO,WE;INTERVAL=2;WKST=SU",
                 GMobileSync.CreateRecurrenceRule(weekly, "America/New_York"));
 
             Appointment yearly = Meeting();
             yearly.RecurrencePattern.RecurrenceType = RecurrenceType.Yearly;
             yearly.RecurrencePattern.Interval = 2;
-            Assert.EndsWith("\r\nRRULE:FREQ=YEARLY;WKST=MO", GMobileSync.CreateRecurrenceRule(yearly, "Europe/Rome"));
+            Assert.EndsWith("\r\nRRULE:FREQ=YEARLY;WKST=SU", GMobileSync.CreateRecurrenceRule(yearly, "Europe/Rome"));
 
             // The fourth Thursday of November.
             yearly.RecurrencePattern.RecurrenceType = RecurrenceType.YearByNumber;
             yearly.RecurrencePattern.MonthOfYear = Month.November;
             yearly.RecurrencePattern.DaysOfWeekMask = DaysOfWeek.Thursday;
             yearly.RecurrencePattern.Instance = 4;
-            Assert.EndsWith("\r\nRRULE:FREQ=YEARLY;BYMONTH=11;BYDAY=TH;BYSETPOS=4;WKST=MO", GMobileSync.CreateRecurrenceRule(yearly, "Europe/Rome"));
+            Assert.EndsWith("\r\nRRULE:FREQ=YEARLY;BYMONTH=11;BYDAY=TH;BYSETPOS=4;WKST=SU", GMobileSync.CreateRecurrenceRule(yearly, "Europe/Rome"));
         }
 
         [Fact]
@@ -109,7 +109,16 @@ namespace ObraRo.Tests
             using (TestApp app = new TestApp())
             {
                 SignIn(server);
-                app.Sync();
+                // A device with another calendar reads UNTIL's date as written.
+                CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("th-TH");
+                try
+                {
+                    app.Sync();
+                }
+                finally
+                {
+                    CultureInfo.DefaultThreadCurrentCulture = null;
+                }
 
                 RecurrencePattern weekly = Device.Single(a => a.Subject == "Weekly").RecurrencePattern;
                 Assert.Equal(RecurrenceType.Weekly, weekly.RecurrenceType);
